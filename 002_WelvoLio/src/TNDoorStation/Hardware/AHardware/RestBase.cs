@@ -1,0 +1,68 @@
+using WelvoLio;
+using WelvoLio.Hardware;
+
+namespace TNDoorStation.Hardware.AHardware
+{
+    public abstract class RestBase : IOBase
+    {
+        protected LCRestSharpClient f;
+        internal string WebProtocol;
+        internal authType _authType;
+        public string clientUriTemplate;
+        private string AuthToken;
+        private string AuthHeader;
+
+
+        public void updateclient()
+        {
+            f = new LCRestSharpClient(buildUriString());
+           
+
+            switch (_authType)
+            {
+                case authType.basic:
+                    f.setAuthenticationBasic(username, password);
+                    break;
+                case authType.token:
+                    f.setAuthenticationToken(AuthToken, AuthHeader);
+                    break;
+                case authType.none:
+                    break;
+            }
+
+            f.setIgnoreSSLPolicy();
+        }
+
+        private string buildUriString()
+        {
+            return string.Format(clientUriTemplate, WebProtocol, IP);
+        }
+
+
+        public override void setAuthenticationBasic(string user, string pass)
+        {
+            username = user;
+            password = pass;
+            _authType = authType.basic;
+            f.setAuthenticationBasic(user, pass);
+        }
+
+        public override void setAuthenticationNone()
+        {
+            _authType = authType.none;
+            updateclient();
+        }
+
+        public override void SetWebProtocol(string webprotocol)
+        {
+            WebProtocol = webprotocol;
+            updateclient();
+        }
+
+        public override void UpdateIp(string ipaddress)
+        {
+            IP = ipaddress;
+            updateclient();
+        }
+    }
+}
