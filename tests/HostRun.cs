@@ -49,3 +49,61 @@ namespace Tests
         }
     }
 }
+
+namespace Tests
+{
+    /// <summary>
+    /// A device stand-in from stubs/Devices running as a child process; its printed lines are
+    /// collected as they come.
+    /// </summary>
+    public sealed class DeviceRun : IDisposable
+    {
+        private readonly Process _process;
+        private readonly List<string> _lines = new List<string>();
+
+        public DeviceRun(params string[] args)
+        {
+            var info = new ProcessStartInfo("mono", string.Join(" ", new[] { HostRun.Build(Path.Combine("stubs", "Devices"), "Devices.exe") }.Concat(args)))
+            {
+                UseShellExecute = false,
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true
+            };
+            _process = Process.Start(info);
+            _process.OutputDataReceived += (s, e) => { if (e.Data != null) lock (_lines) _lines.Add(e.Data); };
+            _process.BeginOutputReadLine();
+            WaitFor(l => l.Contains("listening"), 20000);
+        }
+
+        public List<string> Lines
+        {
+            get { lock (_lines) return _lines.ToList(); }
+        }
+
+        /// <summary>Waits until a printed line matches, and gives it, or null after the timeout.</summary>
+        public string WaitFor(Func<string, bool> match, int timeoutMs = 10000)
+        {
+            var clock = Stopwatch.StartNew();
+            while (clock.ElapsedMilliseconds < timeoutMs)
+            {
+                string line = Lines.FirstOrDefault(match);
+                if (line != null) return line;
+                System.Threading.Thread.Sleep(50);
+            }
+            return null;
+        }
+
+        public void Send(string line)
+        {
+            _process.StandardInput.WriteLine(line);
+            _process.StandardInput.Flush();
+        }
+
+        public void Dispose()
+        {
+            if (!_process.HasExited) _process.Kill();
+            _process.WaitForExit();
+            _process.Dispose();
+        }
+    }
+}
