@@ -9,8 +9,8 @@ using System.Linq;
 namespace Tests
 {
     /// <summary>
-    /// Runs a module in the SIMPL host as a child process, as a user would: the input lines go to
-    /// its standard input, and its printed lines come back.
+    /// Starts the programs in stubs/ as child processes, as a user would: a module in the SIMPL
+    /// host, or a device stand-in.
     /// </summary>
     public static class HostRun
     {
@@ -21,25 +21,27 @@ namespace Tests
             return Path.Combine(Root, folder, "bin", "Debug", "net472", assembly);
         }
 
+        public static ChildProcess Start(string folder, string assembly, params string[] settings)
+        {
+            return new ChildProcess(new[] { Build(Path.Combine("stubs", "SimplHost"), "SimplHost.exe"), Build(folder, assembly) }.Concat(settings));
+        }
+
+        /// <summary>Runs a module on the whole input and gives every line it printed.</summary>
         public static List<string> Run(string folder, string assembly, string input, params string[] settings)
         {
-            string host = Build(Path.Combine("stubs", "SimplHost"), "SimplHost.exe");
-            var info = new ProcessStartInfo("mono", string.Join(" ", new[] { host, Build(folder, assembly) }.Concat(settings).Select(a => "\"" + a + "\"")))
+            using (var host = Start(folder, assembly, settings))
             {
-                UseShellExecute = false,
-                RedirectStandardInput = true,
-                RedirectStandardOutput = true,
-                WorkingDirectory = Root
-            };
-            info.EnvironmentVariables["MONO_IOMAP"] = "all";
-            using (var process = Process.Start(info))
-            {
-                var output = process.StandardOutput.ReadToEndAsync();
-                process.StandardInput.Write(input.Replace("\r", ""));
-                process.StandardInput.Close();
-                if (!process.WaitForExit(120000)) process.Kill();
-                return output.Result.Split('\n').Select(l => l.TrimEnd('\r')).ToList();
+                host.Send(input);
+                return host.Finish();
             }
+        }
+
+        /// <summary>Starts a device stand-in and waits until it listens.</summary>
+        public static ChildProcess Device(params string[] args)
+        {
+            var device = new ChildProcess(new[] { Build(Path.Combine("stubs", "Devices"), "Devices.exe") }.Concat(args));
+            device.WaitFor(l => l.Contains("listening"), 20000);
+            return device;
         }
 
         /// <summary>The values printed for one output, in order.</summary>
@@ -48,31 +50,26 @@ namespace Tests
             return lines.Where(l => l.StartsWith(name + " = ")).Select(l => l.Substring(name.Length + 3)).ToList();
         }
     }
-}
 
-namespace Tests
-{
-    /// <summary>
-    /// A device stand-in from stubs/Devices running as a child process; its printed lines are
-    /// collected as they come.
-    /// </summary>
-    public sealed class DeviceRun : IDisposable
+    /// <summary>A program run under Mono whose printed lines are collected as they come.</summary>
+    public sealed class ChildProcess : IDisposable
     {
         private readonly Process _process;
         private readonly List<string> _lines = new List<string>();
 
-        public DeviceRun(params string[] args)
+        public ChildProcess(IEnumerable<string> args)
         {
-            var info = new ProcessStartInfo("mono", string.Join(" ", new[] { HostRun.Build(Path.Combine("stubs", "Devices"), "Devices.exe") }.Concat(args)))
+            var info = new ProcessStartInfo("mono", string.Join(" ", args.Select(a => "\"" + a + "\"")))
             {
                 UseShellExecute = false,
                 RedirectStandardInput = true,
-                RedirectStandardOutput = true
+                RedirectStandardOutput = true,
+                WorkingDirectory = HostRun.Root
             };
+            info.EnvironmentVariables["MONO_IOMAP"] = "all";
             _process = Process.Start(info);
             _process.OutputDataReceived += (s, e) => { if (e.Data != null) lock (_lines) _lines.Add(e.Data); };
             _process.BeginOutputReadLine();
-            WaitFor(l => l.Contains("listening"), 20000);
         }
 
         public List<string> Lines
@@ -93,10 +90,19 @@ namespace Tests
             return null;
         }
 
-        public void Send(string line)
+        public void Send(string text)
         {
-            _process.StandardInput.WriteLine(line);
+            _process.StandardInput.Write(text.EndsWith("\n") ? text : text + "\n");
             _process.StandardInput.Flush();
+        }
+
+        /// <summary>Ends the input, waits for the program to end and gives every line it printed.</summary>
+        public List<string> Finish()
+        {
+            _process.StandardInput.Close();
+            if (!_process.WaitForExit(120000)) _process.Kill();
+            _process.WaitForExit();
+            return Lines;
         }
 
         public void Dispose()

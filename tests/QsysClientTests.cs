@@ -17,8 +17,8 @@ namespace Tests
             Console.SetOut(TextWriter.Synchronized(log));
             try
             {
-                var core = new DeviceRun("qsys", "127.0.0.1");
-                var client = new QSYSClient("127.0.0.1", 1710) { logEnabled = true };
+                var core = HostRun.Device("qsys", "127.0.0.2");
+                var client = new QSYSClient("127.0.0.2", 1710) { logEnabled = true };
                 client.Initialize();
                 Assert.NotNull(core.WaitFor(l => l.Contains("\"method\":\"NoOp\"")));
 
@@ -40,7 +40,7 @@ namespace Tests
                 // The core goes away and comes back: the client connects again and starts its NoOps anew.
                 core.Dispose();
                 Thread.Sleep(1500);
-                using (var again = new DeviceRun("qsys", "127.0.0.1"))
+                using (var again = HostRun.Device("qsys", "127.0.0.2"))
                 {
                     Assert.NotNull(again.WaitFor(l => l.Contains("\"method\":\"NoOp\"") && l.Contains("\"id\":100"), 15000));
                 }

@@ -169,7 +169,7 @@ SignalEventArgs args = (SignalEventArgs)__EventInfo__;
 try
 { 
 SplusThreadStartCode(args);
-AudioTheme.AudioFXclass.playIllum1( ) ; 
+AudioTheme.AudioFXclass.playIllum2( ) ; 
 }
 catch(Exception e) { ObjectCatchHandler(e); }
 finally { ObjectFinallyHandler(args); }

@@ -47,6 +47,7 @@ namespace AudioTheme
         public static string CurrentThemeName;
         public static string CurrentThemeImageHttpPath;
         public static string CurrentProcessorIP;
+        public static string QsysCoreIP = "192.168.20.19";
 
         private static sfxfile EndofSession;
         public static int playendofsessionaudio;
@@ -173,7 +174,7 @@ namespace AudioTheme
         public static void initialize()
         {
             // 1710 is the Q-SYS QRC control port.
-            _Qsys = new QSYSClient("192.168.20.19", 1710);
+            _Qsys = new QSYSClient(QsysCoreIP, 1710);
             _Qsys.logEnabled = true;
             _Qsys.Initialize();
         }
@@ -217,7 +218,7 @@ namespace AudioTheme
 
         public static void playIllum1()
         {
-            CrestronConsole.PrintLine("Sending illum 1 Command {0} {1}", "Audio/AudioThemes/Special_SFX/Illum2.wav", 1);
+            CrestronConsole.PrintLine("Sending illum 1 Command {0} {1}", "Audio/AudioThemes/Special_SFX/Illum1.wav", 1);
             _Qsys.LoopPlayerPlayFile("TRIGGERS", "Audio/AudioThemes/Special_SFX/Illum1.wav", 1);
         }
 
@@ -274,8 +275,8 @@ namespace AudioTheme
 
             CurrentThemeName = themes[CurrentTheme].Title;
             CurrentThemeImageHttpPath = themes[CurrentTheme].image;
-            // Needs at least two POL files in the theme, because entry 1 is the default loop and
-            // entry 0 is not used here.
+            // Entry 0 is the empty placeholder GatherTheme puts first, so entry 1, the theme's
+            // first POL file, is the default loop.
             PatternOfLife = themes[CurrentTheme].PatternOfLifeFiles[1];
             EndofSession = themes[CurrentTheme].EndofSession;
         }
@@ -325,6 +326,8 @@ namespace AudioTheme
             // Sends the initial "Empty" names so the panel starts in step with the dictionaries.
             updateSFXMainBtnNamesXsig();
             updateSFXTriggerNamesXsig();
+
+            SimpleWebserver.webserver.Start();
         }
 
 
@@ -483,8 +486,9 @@ namespace AudioTheme
 
             // Order of SoundFXFiles sets the panel order: shared top-level SFX first, then the
             // theme folder's "<Name>_SFX", then the subtheme's "<Title>_SFX".
-            temptheme.SoundFXFiles = new List<sfxfile>();
-            temptheme.PatternOfLifeFiles = new List<sfxfile>();
+            // Both lists start with an empty entry, so their panel rows count from 1.
+            temptheme.SoundFXFiles = new List<sfxfile> { new sfxfile() { Tags = new List<string>() } };
+            temptheme.PatternOfLifeFiles = new List<sfxfile> { new sfxfile() };
 
             // The sfxfile objects are shared by reference with topLevelAudio and every other
             // theme.
