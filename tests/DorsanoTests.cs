@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Text;
 using XSigUtilityLibrary.Intersystem.Tokens;
 using Xunit;
 
@@ -30,23 +29,9 @@ namespace Tests
             return scratch;
         }
 
-        /// <summary>Tokens as the host prints them.</summary>
-        private static string Xsig(params XSigToken[] tokens)
-        {
-            var text = new StringBuilder();
-            foreach (byte b in tokens.SelectMany(t => t.GetBytes()))
-                text.Append(b < 0x20 || b > 0x7E ? string.Format("\\x{0:X2}", b) : ((char)b).ToString());
-            return text.ToString();
-        }
-
-        private static string Names(params string[] names)
-        {
-            return Xsig(names.Select((n, i) => (XSigToken)new XSigSerialToken(i + 1, n)).ToArray());
-        }
-
         private static string Tags(params string[] tags)
         {
-            return Xsig(tags.SelectMany((t, i) => new XSigToken[] { new XSigSerialToken(i + 1, t), new XSigDigitalToken(i + 101, true), new XSigDigitalToken(i + 111, true) }).ToArray());
+            return HostRun.Xsig(tags.SelectMany((t, i) => new XSigToken[] { new XSigSerialToken(i + 1, t), new XSigDigitalToken(i + 101, true), new XSigDigitalToken(i + 111, true) }).ToArray());
         }
 
         [Fact]
@@ -63,13 +48,13 @@ namespace Tests
                 Assert.EndsWith("\r\n\r\nwoods image", Scratch.Http(9001, "GET", new Uri(image).AbsolutePath));
                 host.Finish();
 
-                Assert.Equal(Names("Deep Woods"), lines.Values("THEMESXSIG").Single());
+                Assert.Equal(HostRun.Names("Deep Woods"), lines.Values("THEMESXSIG").Single());
                 Assert.Equal("Deep Woods", lines.Values("CURRENTTHEME").Single());
-                Assert.Equal(Names("Crickets.wav"), lines.Values("POLXSIG").Single());
-                Assert.Equal(Names("Door", "Alarm", "Bird", "Wind"), lines.Values("SFXXSIG").Single());
+                Assert.Equal(HostRun.Names("Crickets.wav"), lines.Values("POLXSIG").Single());
+                Assert.Equal(HostRun.Names("Door", "Alarm", "Bird", "Wind"), lines.Values("SFXXSIG").Single());
                 Assert.Equal(Tags("indoor", "alert", "outdoor", "loud"), lines.Values("SFXTAGSIG").Single());
-                Assert.Equal(Names(Enumerable.Repeat("Empty", 12).ToArray()), lines.Values("SFXBUTTONSSIG").Single());
-                Assert.Equal(Names(Enumerable.Repeat("Empty", 20).ToArray()), lines.Values("SFXTRIGGERBUTTONSSIG").Single());
+                Assert.Equal(HostRun.Names(Enumerable.Repeat("Empty", 12).ToArray()), lines.Values("SFXBUTTONSSIG").Single());
+                Assert.Equal(HostRun.Names(Enumerable.Repeat("Empty", 20).ToArray()), lines.Values("SFXTRIGGERBUTTONSSIG").Single());
                 Assert.Equal("5", lines.Values("SFXFILEITEMCOUNT").Single());
             }
         }
@@ -88,8 +73,8 @@ namespace Tests
                 host.Send("push UPDATETHEMES");
                 string themes = host.WaitFor(l => l.StartsWith("THEMESXSIG = ") && l.Contains("Reef"));
                 Assert.NotNull(themes);
-                int reef = themes.Contains(Names("Reef")) ? 1 : 2;
-                Assert.Contains(themes.Substring(13), new[] { Names("Reef", "Deep Woods"), Names("Deep Woods", "Reef") });
+                int reef = themes.Contains(HostRun.Names("Reef")) ? 1 : 2;
+                Assert.Contains(themes.Substring(13), new[] { HostRun.Names("Reef", "Deep Woods"), HostRun.Names("Deep Woods", "Reef") });
 
                 host.Send("analog PREVIEWTHEME " + reef + "\nanalog PREVIEWTHEME 9\nanalog PREVIEWTHEME " + reef + "\npush CHANGETHEME");
                 var lines = host.Finish();
@@ -99,8 +84,8 @@ namespace Tests
                 Assert.Equal(new[] { images + "Reef.png", images + "nothemeimage.png", images + "Reef.png" }, lines.Values("PREVIEWTHEMEIMAGE"));
                 Assert.Equal(new[] { "Deep Woods", "Reef" }, lines.Values("CURRENTTHEME"));
                 Assert.Equal(images + "Reef.png", lines.Values("CURRENTTHEMEIMAGE").Last());
-                Assert.Equal(Names("Waves"), lines.Values("POLXSIG").Last());
-                Assert.Equal(Names("Door", "Alarm", "Splash"), lines.Values("SFXXSIG").Last());
+                Assert.Equal(HostRun.Names("Waves"), lines.Values("POLXSIG").Last());
+                Assert.Equal(HostRun.Names("Door", "Alarm", "Splash"), lines.Values("SFXXSIG").Last());
                 Assert.Equal(Tags("indoor", "alert", "water"), lines.Values("SFXTAGSIG").Last());
                 Assert.Equal("4", lines.Values("SFXFILEITEMCOUNT").Last());
             }
@@ -115,10 +100,10 @@ namespace Tests
                 var tags = lines.Values("SFXTAGSIG");
                 var files = lines.Values("SFXXSIG");
                 var counts = lines.Values("SFXFILEITEMCOUNT");
-                string all = Names("Door", "Alarm", "Bird", "Wind");
+                string all = HostRun.Names("Door", "Alarm", "Bird", "Wind");
                 // Tag 3 (outdoor) off hides Bird only, since Wind is also loud; on again shows it.
-                Assert.Equal(new[] { Xsig(new XSigDigitalToken(113, false)), Xsig(new XSigDigitalToken(113, true)), Xsig(new XSigDigitalToken(111, false)), Xsig(new XSigDigitalToken(112, false)) }, tags.Skip(1).Take(4));
-                Assert.Equal(new[] { all, Names("Door", "Alarm", "Wind"), all, Names("Alarm", "Bird", "Wind"), Names("Bird", "Wind"), all }, files);
+                Assert.Equal(new[] { HostRun.Xsig(new XSigDigitalToken(113, false)), HostRun.Xsig(new XSigDigitalToken(113, true)), HostRun.Xsig(new XSigDigitalToken(111, false)), HostRun.Xsig(new XSigDigitalToken(112, false)) }, tags.Skip(1).Take(4));
+                Assert.Equal(new[] { all, HostRun.Names("Door", "Alarm", "Wind"), all, HostRun.Names("Alarm", "Bird", "Wind"), HostRun.Names("Bird", "Wind"), all }, files);
                 Assert.Equal(new[] { "5", "4", "5", "4", "3", "5" }, counts);
                 Assert.Equal(Tags("indoor", "alert", "outdoor", "loud"), tags.Last());
             }
@@ -131,9 +116,9 @@ namespace Tests
             {
                 var lines = HostRun.Run(Folder, Module,
                     "analog SFXSELECTED 2\npush SFXBUTTONS[3]\npush SFXTRIGGERBUTTONS[16]\nanalog SFXSELECTED 0\npush SFXBUTTONS[4]\npush SFXTRIGGERBUTTONS[5]\npush SFXCLEARTRIGGERS\nanalog POLSELECTED 1\n");
-                Assert.Equal(new[] { Names(Enumerable.Repeat("Empty", 12).ToArray()), Xsig(new XSigSerialToken(3, "Alarm")), Xsig(new XSigSerialToken(3, "Alarm")) }, lines.Values("SFXBUTTONSSIG"));
+                Assert.Equal(new[] { HostRun.Names(Enumerable.Repeat("Empty", 12).ToArray()), HostRun.Xsig(new XSigSerialToken(3, "Alarm")), HostRun.Xsig(new XSigSerialToken(3, "Alarm")) }, lines.Values("SFXBUTTONSSIG"));
                 var triggers = lines.Values("SFXTRIGGERBUTTONSSIG");
-                Assert.Equal(new[] { Xsig(new XSigSerialToken(16, "Alarm")), Xsig(new XSigSerialToken(16, "Alarm")), Names(Enumerable.Repeat("Empty", 14).ToArray()) }, triggers.Skip(1));
+                Assert.Equal(new[] { HostRun.Xsig(new XSigSerialToken(16, "Alarm")), HostRun.Xsig(new XSigSerialToken(16, "Alarm")), HostRun.Names(Enumerable.Repeat("Empty", 14).ToArray()) }, triggers.Skip(1));
                 Assert.Equal("Crickets.wav", lines.Values("POLNAME").Single());
             }
         }

@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Text;
+using XSigUtilityLibrary.Intersystem.Tokens;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
@@ -42,6 +44,20 @@ namespace Tests
             var device = new ChildProcess(new[] { Build(Path.Combine("stubs", "Devices"), "Devices.exe") }.Concat(args));
             device.WaitFor(l => l.Contains("listening"), 20000);
             return device;
+        }
+
+        /// <summary>Tokens as the host prints them.</summary>
+        public static string Xsig(params XSigToken[] tokens)
+        {
+            var text = new StringBuilder();
+            foreach (byte b in tokens.SelectMany(t => t.GetBytes()))
+                text.Append(b < 0x20 || b > 0x7E ? string.Format("\\x{0:X2}", b) : ((char)b).ToString());
+            return text.ToString();
+        }
+
+        public static string Names(params string[] names)
+        {
+            return Xsig(names.Select((n, i) => (XSigToken)new XSigSerialToken(i + 1, n)).ToArray());
         }
 
         /// <summary>The values printed for one output, in order.</summary>

@@ -3,13 +3,14 @@ using Crestron.SimplSharp.CrestronIO;
 using Crestron.SimplSharp.Net;
 using Crestron.SimplSharp.Reflection;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using XSigUtilityLibrary.Intersystem;
 using XSigUtilityLibrary.Intersystem.Tokens;
 
-namespace AudioThemeController
+namespace Layout_Controller
 {
     /// <summary>
     /// This class is used to manage the layouts
@@ -28,6 +29,28 @@ namespace AudioThemeController
 
         //The currently selected layout
         public static Layout currentLayout;
+
+        //The wall name, the striker names as an XSIG and the text of the session file
+        public static string simwallName;
+        public static string SessionStrikers_XSIG;
+        public static string SessionStrikers_ContentRaw;
+
+        //The instance whose eventsupdated UpdateLayouts raises
+        private static LayoutController _controller;
+
+        /// <summary>
+        /// Raised with this controller as sender at the end of every UpdateLayouts, once init has
+        /// registered it.
+        /// </summary>
+        public event EventHandler eventsupdated;
+
+        /// <summary>
+        /// Makes this the controller whose eventsupdated UpdateLayouts raises
+        /// </summary>
+        public void init()
+        {
+            _controller = this;
+        }
         /// <summary>
         /// Called when a new layout is chosen. Used to change the currentlayout object
         /// </summary>
@@ -79,6 +102,42 @@ namespace AudioThemeController
             }
 
             updateLayoutXsig();
+            updateSession();
+
+            if (_controller != null && _controller.eventsupdated != null)
+            {
+                _controller.eventsupdated(_controller, EventArgs.Empty);
+            }
+        }
+
+        /// <summary>
+        /// Reads the session file, when there is one: its text, the wall name, and striker i's name
+        /// on serial join i
+        /// </summary>
+        private static void updateSession()
+        {
+            var sessionFile = System.IO.Path.Combine(_basepath, "html", "images", "layouts", "session.json");
+            if (!System.IO.File.Exists(sessionFile))
+            {
+                return;
+            }
+
+            SessionStrikers_ContentRaw = System.IO.File.ReadAllText(sessionFile);
+            var session = JObject.Parse(SessionStrikers_ContentRaw);
+            simwallName = (string)session["simwallName"];
+
+            using (MemoryStream xsigData = new MemoryStream())
+            {
+                using (XSigTokenStreamWriter xsigWriter = new XSigTokenStreamWriter(xsigData, true))
+                {
+                    var strikers = session["strikers"] ?? new JArray();
+                    for (int i = 0; i < strikers.Count(); i++)
+                    {
+                        xsigWriter.WriteXSigData(new XSigToken[] { new XSigSerialToken(i + 1, (string)strikers[i]["name"]) });
+                    }
+                }
+                SessionStrikers_XSIG = new string(xsigData.ToArray().Select(b => (char)b).ToArray());
+            }
         }
         public static void getbaseDirectory()
         {
