@@ -76,8 +76,10 @@ namespace WelvoLio
 
         public async Task<bool> SendAsync(byte[] bytes, CancellationToken cancellationToken)
         {
+            // The socket's own state, not IsConnected: its check reads as closed for a moment when
+            // the reading thread takes data between its two steps.
             var client = _client;
-            if (client == null || !IsConnected) return false;
+            if (client == null || !client.Connected) return false;
             try
             {
                 await client.GetStream().WriteAsync(bytes, 0, bytes.Length, cancellationToken).ConfigureAwait(false);

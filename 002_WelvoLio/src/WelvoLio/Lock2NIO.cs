@@ -27,7 +27,7 @@ namespace WelvoLio
             f?.setLogging(enable);
         }
 
-        private void ClientOnresponse(object sender, LCRestSharpClient.ResponseEventArgs e)
+        protected override void ClientOnresponse(object sender, LCRestSharpClient.ResponseEventArgs e)
         {
             if (LogEnabled)
                 CrestronConsole.PrintLine("2N Status {0} ", e.Content);
@@ -48,6 +48,7 @@ namespace WelvoLio
                             CrestronConsole.PrintLine("Name: {0} : {1}", port.port, port.state);
                         sensorStatus = (port.state == 1);
                         _timeoutCounter = 0;
+                        IsConnected = true;
                     }
                 }
 

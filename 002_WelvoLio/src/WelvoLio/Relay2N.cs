@@ -78,6 +78,7 @@ namespace WelvoLio
         private void updateclient()
         {
             _client = new LCRestSharpClient(buildUriString());
+            _client.response += ClientOnresponse;
 
             switch (_authType)
             {

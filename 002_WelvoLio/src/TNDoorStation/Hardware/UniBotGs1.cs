@@ -33,7 +33,7 @@ namespace TNDoorStation.Hardware
             updateclient();
 
 
-            _client.SendMethodDirect(Method.GET, tokenResource + "?AccountKey", "");
+            f.SendMethodDirect(Method.GET, tokenResource + "?AccountKey=" + AccountKey, "");
             
         }
 
@@ -44,7 +44,7 @@ namespace TNDoorStation.Hardware
 
         public override void getStatus()
         {
-            _client.SendMethodDirect(Method.GET, tokenResource + "?AccountKey", "");
+            f.SendMethodDirect(Method.GET, tokenResource + "?AccountKey=" + AccountKey, "");
         }
 
         public override bool SupportsPolling { get; }

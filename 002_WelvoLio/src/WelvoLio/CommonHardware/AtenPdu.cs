@@ -221,19 +221,28 @@ namespace WelvoLio.CommonHardware
                             Outlets[_outletnumber].State = false;
                             Console.WriteLine("Outlet {0} Off", _match1);
                         }
+                        OnStateChanged();
                     }
                     else if (voltagematch.Success)
                     {
                         Console.WriteLine("'{0}' Voltage found at index {1}",
                             voltagematch.Value, voltagematch.Index);
                         // Voltage and current are stored only while a single outlet is selected.
-                        if (_outletSelected > 0) Outlets[_outletSelected].Voltage = Convert.ToDouble(voltagematch.Value);
+                        if (_outletSelected > 0)
+                        {
+                            Outlets[_outletSelected].Voltage = Convert.ToDouble(voltagematch.Value);
+                            OnStateChanged();
+                        }
                     }
                     else if (currentmatch.Success)
                     {
                         Console.WriteLine("'{0}' Current found at index {1}",
                             currentmatch.Value, currentmatch.Index);
-                        if(_outletSelected>0) Outlets[_outletSelected].Current = Convert.ToDouble(currentmatch.Value);
+                        if (_outletSelected > 0)
+                        {
+                            Outlets[_outletSelected].Current = Convert.ToDouble(currentmatch.Value);
+                            OnStateChanged();
+                        }
                     }
 
                     // A '>' prompt or a 2-character chunk means the device is ready. One message
@@ -369,7 +378,8 @@ namespace WelvoLio.CommonHardware
         }
 
         /// <summary>
-        /// Standard commands are always queued and go out only when a prompt arrives.
+        /// Standard commands are always queued and go out when a prompt arrives, or, while the link
+        /// is idle, at the next poll.
         /// </summary>
         public void SendStandardCommand(string message)
         {
@@ -386,9 +396,13 @@ namespace WelvoLio.CommonHardware
             _busy = true;
         }
 
+        /// <summary>
+        /// An idle link gets no prompt to send the queue on, so the poll sends its first command.
+        /// </summary>
         private void Poll(object sender, ElapsedEventArgs e)
         {
             getStatus();
+            if (!_busy) Send(StandardMsgQueue.Dequeue());
         }
 
         public override void getStatus()

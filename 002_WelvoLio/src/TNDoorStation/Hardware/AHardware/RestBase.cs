@@ -16,6 +16,7 @@ namespace TNDoorStation.Hardware.AHardware
         public void updateclient()
         {
             f = new LCRestSharpClient(buildUriString());
+            f.response += ClientOnresponse;
            
 
             switch (_authType)
@@ -31,6 +32,13 @@ namespace TNDoorStation.Hardware.AHardware
             }
 
             f.setIgnoreSSLPolicy();
+        }
+
+        /// <summary>
+        /// Gets each response of the client that updateclient builds.
+        /// </summary>
+        protected virtual void ClientOnresponse(object sender, LCRestSharpClient.ResponseEventArgs e)
+        {
         }
 
         private string buildUriString()
