@@ -192,12 +192,13 @@ namespace Crestron.Logos.SplusObjects
         internal void Change(string value) { Value = value.Length > _maxLength ? value.Substring(0, _maxLength) : value; }
     }
 
-    public class DigitalOutput
+    /// <summary>A digital or analog output; each write of Value is an update.</summary>
+    public abstract class ValueOutput
     {
         private readonly SplusObject _owner;
         private ushort _value;
 
-        public DigitalOutput(uint index, SplusObject owner) { _owner = owner; }
+        protected ValueOutput(SplusObject owner) { _owner = owner; }
 
         public ushort Value
         {
@@ -206,18 +207,14 @@ namespace Crestron.Logos.SplusObjects
         }
     }
 
-    public class AnalogOutput
+    public class DigitalOutput : ValueOutput
     {
-        private readonly SplusObject _owner;
-        private ushort _value;
+        public DigitalOutput(uint index, SplusObject owner) : base(owner) { }
+    }
 
-        public AnalogOutput(uint index, SplusObject owner) { _owner = owner; }
-
-        public ushort Value
-        {
-            get { return _value; }
-            set { _value = value; _owner.ReportOutput(this, value.ToString()); }
-        }
+    public class AnalogOutput : ValueOutput
+    {
+        public AnalogOutput(uint index, SplusObject owner) : base(owner) { }
     }
 
     public class StringOutput
