@@ -223,12 +223,9 @@ namespace Crestron.Logos.SplusObjects
 
         public StringOutput(uint index, SplusObject owner) { _owner = owner; }
 
-        public string Value { get; private set; }
-
         public void UpdateValue(string value)
         {
-            Value = value ?? "";
-            _owner.ReportOutput(this, Value);
+            _owner.ReportOutput(this, value ?? "");
         }
     }
 

@@ -88,7 +88,7 @@ namespace SimplHost
             }
             else if (value is DigitalInput || value is AnalogInput || value is StringInput)
                 inputs[name] = value;
-            else if (value is DigitalOutput || value is AnalogOutput || value is StringOutput)
+            else if (value is ValueOutput || value is StringOutput)
                 outputs[value] = name;
         }
 
