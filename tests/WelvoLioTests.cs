@@ -1,10 +1,15 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
+using System.Net.Security;
+using System.Net.Sockets;
 using System.Threading;
+using System.Threading.Tasks;
 using TNDoorStation.Hardware;
 using WelvoLio;
 using WelvoLio.CommonHardware;
+using WelvoLio.Hardware;
 using WelvoLio.Transports;
 using Xunit;
 
@@ -56,6 +61,52 @@ namespace Tests
         }
 
         [Fact]
+        public void TwoWebRelaysPolledAtOnceKeepTheirOwnInputs()
+        {
+            using (var on = HostRun.Device("webrelay", "127.0.0.2"))
+            using (HostRun.Device("webrelay", "127.0.0.7"))
+            {
+                on.Send("input 1");
+                Assert.NotNull(on.WaitFor(l => l == "input = 1"));
+                var relays = new[] { new WebRelayIO("127.0.0.2"), new WebRelayIO("127.0.0.7") };
+                int wrong = 0;
+                Parallel.For(0, 2, k =>
+                {
+                    for (int i = 0; i < 20; i++)
+                    {
+                        // Starts from the other state, so a poll whose reply is lost shows too.
+                        relays[k].ProcessResponse(k == 0 ? "" : "1</inputstate>");
+                        relays[k].getStatus();
+                        if (relays[k].sensorStatus != (k == 0)) Interlocked.Increment(ref wrong);
+                    }
+                });
+                Assert.Equal(0, wrong);
+            }
+        }
+
+        [Fact]
+        public void WebRelayPollEndsWhenTheDeviceResetsTheLink()
+        {
+            var listener = new TcpListener(IPAddress.Parse("127.0.0.7"), 80);
+            listener.Start();
+            try
+            {
+                var relay = new WebRelayIO("127.0.0.7");
+                Task poll = Task.Run(() => relay.getStatus());
+                using (Socket device = listener.AcceptSocket())
+                {
+                    device.Receive(new byte[256]);
+                    device.LingerState = new LingerOption(true, 0);
+                }
+                Assert.True(poll.Wait(5000));
+            }
+            finally
+            {
+                listener.Stop();
+            }
+        }
+
+        [Fact]
         public void DoorStationSwitchesReadsItsRelayAndMovesToANewAddress()
         {
             using (var first = HostRun.Device("2n", "127.0.0.3", "admin", "secret"))
@@ -69,6 +120,7 @@ namespace Tests
                 door.Relay.Open();
                 Assert.NotNull(first.WaitFor(l => l.Contains("switch=2&action=on")));
                 Assert.DoesNotContain("switch 2 on", first.Lines);
+                door.Io.getStatus();
 
                 door.SetAuthenticationBasic("admin", "secret");
                 door.Relay.Open();
@@ -89,6 +141,15 @@ namespace Tests
                 Assert.True(door.Io.sensorStatus);
                 Assert.Equal(2, second.Lines.Count(l => l.StartsWith("GET /api/")));
             }
+        }
+
+        [Fact]
+        public void RestClientsAcceptOnlyCertificatesThatPassTheirChecks()
+        {
+            var client = new LCRestSharpClient("https://127.0.0.3/api");
+            client.setIgnoreSSLPolicy();
+            Assert.False(client.RemoteCertificateValidationCallback(client, null, null, SslPolicyErrors.RemoteCertificateChainErrors));
+            Assert.True(client.RemoteCertificateValidationCallback(client, null, null, SslPolicyErrors.None));
         }
 
         [Fact]
@@ -129,6 +190,38 @@ namespace Tests
         }
 
         [Fact]
+        public void PduGoesOnAfterAReplyItCannotRead()
+        {
+            using (var device = HostRun.Device("aten", "127.0.0.5", "admin", "pw"))
+            using (var pdu = new AtenPdu("127.0.0.5", "admin", "pw", 4) { _outletSelected = 5 })
+            {
+                pdu.connect();
+                Assert.NotNull(device.WaitFor(l => l == "read status o05 format"));
+                pdu._outletSelected = 2;
+                Assert.NotNull(device.WaitFor(l => l == "read meter olt o02 curr format", 12000));
+            }
+        }
+
+        [Fact]
+        public void PduLogsInAgainWhenTheDeviceComesBack()
+        {
+            using (var pdu = new AtenPdu("127.0.0.5", "admin", "pw", 2))
+            {
+                using (var device = HostRun.Device("aten", "127.0.0.5", "admin", "pw"))
+                {
+                    pdu.connect();
+                    Assert.NotNull(device.WaitFor(l => l == "logged in admin"));
+                }
+                Thread.Sleep(1000);
+                using (var again = HostRun.Device("aten", "127.0.0.5", "admin", "pw"))
+                {
+                    Assert.NotNull(again.WaitFor(l => l == "read status o02 format", 10000));
+                    Assert.Single(again.Lines, l => l == "logged in admin");
+                }
+            }
+        }
+
+        [Fact]
         public void PduWithAWrongPasswordNeverLogsIn()
         {
             using (var device = HostRun.Device("aten", "127.0.0.5", "admin", "pw"))
@@ -147,6 +240,7 @@ namespace Tests
             using (var device = HostRun.Device("ubibot", "127.0.0.6", "8080"))
             {
                 var sensor = new UniBotGs1("KEY1") { clientUriTemplate = "http://127.0.0.6:8080/accounts" };
+                sensor.setAuthenticationBasic("user", "pass");
                 sensor.Initialize();
                 sensor.getStatus();
                 Assert.Equal(2, device.Lines.Count(l => l == "GET /accounts/generate_access_token?AccountKey=KEY1"));
@@ -164,10 +258,14 @@ namespace Tests
                 Assert.Contains("\"port\":\"relay1\"", rest.content);
                 rest.request("admin", "wrong", "io/status");
                 Assert.Equal("401 Unauthorised", rest.content);
+                rest.requestDigest("admin", "wrong", "switch/status");
+                Assert.Equal("401 Unauthorised", rest.content);
                 rest.requestDigest("admin", "secret", "switch/status");
                 Assert.Contains("\"switches\"", rest.content);
                 Assert.Equal("", rest.error);
                 rest.requestDigest("admin", "secret", "nothing");
+                Assert.StartsWith("Error in Request", rest.error);
+                rest.request("admin", "secret", "nothing");
                 Assert.StartsWith("Error in Request", rest.error);
             }
         }
@@ -179,8 +277,9 @@ namespace Tests
             using (var tcp = new tcpAsync("127.0.0.5", 23, '>'))
             {
                 var frames = new List<string>();
-                bool connected = false;
+                bool connected = false, disconnected = false;
                 tcp.isConnected += () => connected = true;
+                tcp.isDisconnected += () => disconnected = true;
                 tcp.dataRecieved += data => { lock (frames) frames.Add(data); };
                 tcp.Connect();
                 Assert.True(connected);
@@ -191,6 +290,18 @@ namespace Tests
                 Assert.True(Eventually(() => frames.Count == 3));
                 Assert.Equal(new[] { "Login:", "\r\nPassword:", "\r\nLogged in successfully\r\n\r\n>" }, frames);
                 tcp.Disconnect();
+
+                // Connecting again waits for the new link; a failed login makes the device close it.
+                connected = false;
+                tcp.Connect();
+                Assert.True(connected);
+                tcp.SendMessage("admin\r");
+                tcp.SendMessage("wrong\r");
+                Assert.True(Eventually(() => disconnected));
+            }
+            using (var refused = new tcpAsync("127.0.0.5", 23, '>'))
+            {
+                Assert.True(Task.Run(() => refused.Connect()).Wait(5000));
             }
         }
     }

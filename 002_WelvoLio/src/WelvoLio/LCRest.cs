@@ -73,7 +73,8 @@ namespace WelvoLio
                         throw new ArgumentOutOfRangeException();
                 }
 
-                content = response.Content.ReadAsStringAsync().Result;
+                if (response.StatusCode != HttpStatusCode.Unauthorized)
+                    content = response.Content.ReadAsStringAsync().Result;
                 error = "";
             }
             catch (Exception e)
@@ -84,43 +85,51 @@ namespace WelvoLio
 
         public void request(string username, string password, string requesturi)
         {
-            CrestronConsole.PrintLine("{0} {1} \n", Client.BaseAddress, requesturi);
-            Client.DefaultRequestHeaders.Clear();
-            Client.DefaultRequestHeaders.ConnectionClose = true;
-
-            string combined = username + ":" + password;
-            string encoding = Convert.ToBase64String(Encoding.ASCII.GetBytes(combined));
-
-            var request = new HttpRequestMessage(HttpMethod.Get, requesturi);
-            request.Headers.Authorization =
-                new System.Net.Http.Headers.AuthenticationHeaderValue("Basic", encoding);
-
-            Task<HttpResponseMessage> getTask = Client.SendAsync(request);
-
-
-            var response = getTask.Result;
-
-            switch (response.StatusCode)
+            try
             {
-                case HttpStatusCode.Continue:
-                    break;
-                case HttpStatusCode.SwitchingProtocols:
-                    break;
-                case HttpStatusCode.OK:
-                    this.OnSuccess();
-                    content = response.Content.ReadAsStringAsync().Result;
-                    break;
-                case HttpStatusCode.Unauthorized:
-                    content = "401 Unauthorised";
-                    break;
-                case HttpStatusCode.InternalServerError:
-                    break;
-                default:
-                    throw new ArgumentOutOfRangeException();
+                CrestronConsole.PrintLine("{0} {1} \n", Client.BaseAddress, requesturi);
+                Client.DefaultRequestHeaders.Clear();
+                Client.DefaultRequestHeaders.ConnectionClose = true;
+
+                string combined = username + ":" + password;
+                string encoding = Convert.ToBase64String(Encoding.ASCII.GetBytes(combined));
+
+                var request = new HttpRequestMessage(HttpMethod.Get, requesturi);
+                request.Headers.Authorization =
+                    new System.Net.Http.Headers.AuthenticationHeaderValue("Basic", encoding);
+
+                Task<HttpResponseMessage> getTask = Client.SendAsync(request);
+
+
+                var response = getTask.Result;
+
+                switch (response.StatusCode)
+                {
+                    case HttpStatusCode.Continue:
+                        break;
+                    case HttpStatusCode.SwitchingProtocols:
+                        break;
+                    case HttpStatusCode.OK:
+                        this.OnSuccess();
+                        content = response.Content.ReadAsStringAsync().Result;
+                        break;
+                    case HttpStatusCode.Unauthorized:
+                        content = "401 Unauthorised";
+                        break;
+                    case HttpStatusCode.InternalServerError:
+                        break;
+                    default:
+                        throw new ArgumentOutOfRangeException();
+                }
+
+
+                string msg = response.Content.ReadAsStringAsync().Result;
+                error = "";
             }
-
-
-            string msg = response.Content.ReadAsStringAsync().Result;
+            catch (Exception e)
+            {
+                error = String.Format("Error in Request : {0}", e);
+            }
         }
 
         private void OnSuccess()

@@ -1,4 +1,5 @@
 using System;
+using System.Net.Security;
 using Crestron.SimplSharp;
 using WelvoLio.Hardware;
 using RestSharp;
@@ -29,9 +30,12 @@ namespace WelvoLio
 
 
 
+        /// <summary>
+        /// Accepts a server certificate only when it passes the standard checks.
+        /// </summary>
         public void setIgnoreSSLPolicy()
         {
-            RemoteCertificateValidationCallback = delegate { return true; };
+            RemoteCertificateValidationCallback = (sender, certificate, chain, errors) => errors == SslPolicyErrors.None;
         }
 
         public void setLogging(bool enable)

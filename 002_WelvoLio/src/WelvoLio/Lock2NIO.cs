@@ -40,7 +40,8 @@ namespace WelvoLio
             try
             {
                 ResponseObj obj = JsonConvert.DeserializeObject<ResponseObj>(response);
-                foreach (Port port in obj.result.ports)
+                // An empty body, or one without a result, such as a 401 answer, lists no ports.
+                foreach (Port port in obj?.result?.ports ?? new List<Port>())
                 {
                     if (port.port == String.Format("relay{0}", _switchsensor))
                     {
@@ -55,7 +56,7 @@ namespace WelvoLio
                 if (LogEnabled)
                     CrestronConsole.PrintLine("Status {0}", sensorStatus);
             }
-            catch (JsonSerializationException ex)
+            catch (JsonException ex)
             {
                 CrestronConsole.PrintLine("2N Response exception: {0}\n", ex.Message);
             }

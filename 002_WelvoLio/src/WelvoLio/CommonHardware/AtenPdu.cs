@@ -33,13 +33,16 @@ namespace WelvoLio.CommonHardware
         private bool _busy;
 
         /// <summary>
-        /// Counts failed reconnect attempts. Nothing in this class resets it, so after more than 10
-        /// failures Reconnect returns at once.
+        /// Counts failed reconnect attempts since the last connect, so after more than 10 failures
+        /// in a row Reconnect returns at once.
         /// </summary>
         private int numberofReconnects;
 
         Queue<string> PriorityMsgQueue = new Queue<string>();
         Queue<string> StandardMsgQueue = new Queue<string>();
+
+        // Guards both queues and busy, which the poll timer and the data-received thread share.
+        private readonly object _queueLock = new object();
 
         private SimpleTcpClient _client;
 
@@ -128,11 +131,12 @@ namespace WelvoLio.CommonHardware
             // sent to a closed link.
             _busy = true;
             _pollTimer.Stop();
-            connect();
+            Reconnect();
         }
 
         private void Connected(object sender, EventArgs e)
         {
+            numberofReconnects = 0;
             IsConnected = true;
             if (LogEnabled) Log("Connected");
         }
@@ -249,6 +253,7 @@ namespace WelvoLio.CommonHardware
                     // goes out, priority first; with both queues empty, busy is cleared so the
                     // next priority command is sent directly.
                     if (data.Contains(">") || data.Length == 2)
+                    lock (_queueLock)
                     {
                         Console.WriteLine("Ready! {0} {1}", PriorityMsgQueue.Count, StandardMsgQueue.Count);
                         if (PriorityMsgQueue.Count > 0)
@@ -276,9 +281,9 @@ namespace WelvoLio.CommonHardware
             catch (Exception e)
             {
                 Console.WriteLine("Error in Processing Response : {0}", e);
-                // After an error busy stays true, so the queues drain only when the next prompt
-                // arrives.
-                _busy = true;
+                // A chunk that also carried the prompt leaves the link idle, so the next poll sends
+                // the queue on; otherwise busy stays true until the next prompt arrives.
+                _busy = !(data.Contains(">") || data.Length == 2);
             }
         }
 
@@ -367,13 +372,16 @@ namespace WelvoLio.CommonHardware
 
         public void SendPriorityCommand(string message)
         {
-            if (!_busy)
+            lock (_queueLock)
             {
-                Send(message);
-            }
-            else
-            {
-                PriorityMsgQueue.Enqueue(message);
+                if (!_busy)
+                {
+                    Send(message);
+                }
+                else
+                {
+                    PriorityMsgQueue.Enqueue(message);
+                }
             }
         }
 
@@ -383,6 +391,7 @@ namespace WelvoLio.CommonHardware
         /// </summary>
         public void SendStandardCommand(string message)
         {
+            lock (_queueLock)
                 StandardMsgQueue.Enqueue(message);
         }
 
@@ -402,7 +411,8 @@ namespace WelvoLio.CommonHardware
         private void Poll(object sender, ElapsedEventArgs e)
         {
             getStatus();
-            if (!_busy) Send(StandardMsgQueue.Dequeue());
+            lock (_queueLock)
+                if (!_busy) Send(StandardMsgQueue.Dequeue());
         }
 
         public override void getStatus()

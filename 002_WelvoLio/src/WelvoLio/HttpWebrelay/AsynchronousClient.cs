@@ -18,24 +18,24 @@ namespace WelvoLio.HttpWebrelay
         private const int port = 80;
 
         // ManualResetEvent instances signal completion.
-        private static ManualResetEvent connectDone =
+        private ManualResetEvent connectDone =
             new ManualResetEvent(false);
         /// <summary>
-        /// These three events are static, so every AsynchronousClient instance waits on and signals
-        /// the same ones.
+        /// These three events belong to the instance, so each AsynchronousClient waits on and
+        /// signals its own.
         /// </summary>
-        private static ManualResetEvent sendDone =
+        private ManualResetEvent sendDone =
             new ManualResetEvent(false);
-        private static ManualResetEvent receiveDone =
+        private ManualResetEvent receiveDone =
             new ManualResetEvent(false);
 
         // The response from the remote device.
-        private static string response = string.Empty;
+        private string response = string.Empty;
 
         private Socket _client;
         /// <summary>
-        /// Set by SendMessage and cleared when a response finishes, a receive fails or a connect
-        /// fails; while it is true, SendMessage drops new messages.
+        /// Set by SendMessage and cleared when a response finishes, or a receive, a connect or a
+        /// send fails; while it is true, SendMessage drops new messages.
         /// </summary>
         private bool busy;
         private string IP;
@@ -191,8 +191,8 @@ namespace WelvoLio.HttpWebrelay
 
                     // Receive the response from the remote device.
                     Receive(client);
-                    // receiveDone is set only when ReceiveCallback reads zero bytes, that is once
-                    // the device closes its side of the connection.
+                    // receiveDone is set once the device closes its side of the connection, or when
+                    // a read fails.
                     receiveDone.WaitOne();
 
                     // Release the socket.
@@ -206,6 +206,7 @@ namespace WelvoLio.HttpWebrelay
             catch (Exception e)
             {
                 Console.WriteLine(e.ToString());
+                busy = false;
             }
 
             #endregion
@@ -326,16 +327,18 @@ namespace WelvoLio.HttpWebrelay
                         if (_connected) OnDataRecieved(response);
                         state.sb.Clear();
                     }
+                    // Clearing busy here is what lets the next SendMessage go out; it comes first
+                    // so a poll made as soon as this one returns is not dropped.
+                    busy = false;
                     // Signal that all bytes have been received.
                     receiveDone.Set();
-                    // Clearing busy here is what lets the next SendMessage go out.
-                    busy = false;
                 }
             }
             catch (Exception e)
             {
                 Console.WriteLine(e.ToString());
                 busy = false;
+                receiveDone.Set();
             }
         }
 

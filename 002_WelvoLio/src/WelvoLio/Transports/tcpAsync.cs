@@ -81,6 +81,7 @@ namespace WelvoLio.Transports
         #region Async Methods
         public void Connect(EndPoint remoteEP, Socket client)
         {
+            connectDone.Reset();
 
             // Connect to the remote endpoint.
             client.BeginConnect(remoteEP,
@@ -182,6 +183,8 @@ namespace WelvoLio.Transports
             catch (Exception e)
             {
                 Console.WriteLine(e.ToString());
+                // A failed connect ends the wait too, without a connected event.
+                connectDone.Set();
             }
         }
 
@@ -245,8 +248,11 @@ namespace WelvoLio.Transports
                 }
                 else
                 {
-                    // Signal that all bytes have been received.
+                    // The peer has closed: signal that all bytes have been received, then close
+                    // this side and tell the listeners.
                     receiveDone.Set();
+                    client.Close();
+                    OnIsDisconnected();
                 }
             }
             catch (ObjectDisposedException e)

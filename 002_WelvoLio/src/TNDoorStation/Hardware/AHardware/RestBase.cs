@@ -52,7 +52,7 @@ namespace TNDoorStation.Hardware.AHardware
             username = user;
             password = pass;
             _authType = authType.basic;
-            f.setAuthenticationBasic(user, pass);
+            f?.setAuthenticationBasic(user, pass);
         }
 
         public override void setAuthenticationNone()
