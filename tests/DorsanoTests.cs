@@ -118,7 +118,7 @@ namespace Tests
                     "analog SFXSELECTED 2\npush SFXBUTTONS[3]\npush SFXTRIGGERBUTTONS[16]\nanalog SFXSELECTED 0\npush SFXBUTTONS[4]\npush SFXTRIGGERBUTTONS[5]\npush SFXCLEARTRIGGERS\nanalog POLSELECTED 1\n");
                 Assert.Equal(new[] { HostRun.Names(Enumerable.Repeat("Empty", 12).ToArray()), HostRun.Xsig(new XSigSerialToken(3, "Alarm")), HostRun.Xsig(new XSigSerialToken(3, "Alarm")) }, lines.Values("SFXBUTTONSSIG"));
                 var triggers = lines.Values("SFXTRIGGERBUTTONSSIG");
-                Assert.Equal(new[] { HostRun.Xsig(new XSigSerialToken(16, "Alarm")), HostRun.Xsig(new XSigSerialToken(16, "Alarm")), HostRun.Names(Enumerable.Repeat("Empty", 14).ToArray()) }, triggers.Skip(1));
+                Assert.Equal(new[] { HostRun.Xsig(new XSigSerialToken(16, "Alarm")), HostRun.Xsig(new XSigSerialToken(16, "Alarm")), HostRun.Names(Enumerable.Repeat("Empty", 20).ToArray()) }, triggers.Skip(1));
                 Assert.Equal("Crickets.wav", lines.Values("POLNAME").Single());
             }
         }
@@ -133,7 +133,7 @@ namespace Tests
                     "push ILLUM1\npush INIT\nwait 1000\nanalog SFXSELECTED 2\npush SFXBUTTONS[3]\npush SFXTRIGGERBUTTONS[16]\npush SFXTRIGGERBUTTONS[2]\n" +
                     "push SFXMAINPAGEBTNS[3]\npush SFXTRIGGERS[16]\npush SFXTRIGGERS[2]\npush PLAYPOL\npush ILLUM1\npush ILLUM2\n" +
                     "push ENABLE_EOS_AUDIO\npush ENDOFSESSION\nrelease ENABLE_EOS_AUDIO\npush ENDOFSESSION\n" +
-                    "release QSYSDEBUG\npush ILLUM1\npush QSYSDEBUG\npush ILLUM2\nwait 4500\n",
+                    "release QSYSDEBUG\npush ILLUM1\npush QSYSDEBUG\npush ILLUM2\npush SFXCLEARTRIGGERS\npush SFXTRIGGERS[16]\nwait 4500\n",
                     "AudioTheme.AudioFXclass.QsysCoreIP=127.0.0.1");
                 System.Threading.Thread.Sleep(300);
                 var requests = core.Lines.Skip(1).ToList();
@@ -170,6 +170,8 @@ namespace Tests
                 Assert.Contains(lines.Take(off), l => l.StartsWith("TO CORE") && l.Contains("EndOfSession.Wav"));
                 Assert.DoesNotContain(lines.Skip(off).Take(on - off), l => l.StartsWith("TO CORE"));
                 Assert.Contains(lines.Skip(on), l => l.StartsWith("TO CORE") && l.Contains("Illum2.wav"));
+                // A trigger above 14 still plays once the triggers are cleared.
+                Assert.DoesNotContain(lines, l => l.Contains("KeyNotFoundException"));
             }
         }
     }

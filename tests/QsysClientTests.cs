@@ -22,6 +22,11 @@ namespace Tests
                 client.Initialize();
                 Assert.NotNull(core.WaitFor(l => l.Contains("\"method\":\"NoOp\"")));
 
+                // A second client on another core keeps its own link.
+                var other = HostRun.Device("qsys", "127.0.0.3");
+                new QSYSClient("127.0.0.3", 1710).Initialize();
+                Assert.NotNull(other.WaitFor(l => l.Contains("\"method\":\"NoOp\"")));
+
                 client.LoopPlayerPlayFile("SFX", "Audio/x.wav", 3);
                 client.LoopPlayerPlayFileLoop("POL_EOS", "Audio/y.wav", 1);
                 client.StopPlayer("SFX", new[] { 1, 2 });
@@ -31,11 +36,14 @@ namespace Tests
                 Assert.Contains("{\"jsonrpc\":\"2.0\",\"method\":\"LoopPlayer.Start\",\"params\":{\"Files\":[{\"Name\":\"Audio/x.wav\",\"Mode\":\"mono\",\"Output\":3}],\"Name\":\"SFX\",\"Loop\":false},\"id\":101}", lines);
                 Assert.Contains("{\"jsonrpc\":\"2.0\",\"method\":\"LoopPlayer.Start\",\"params\":{\"Files\":[{\"Name\":\"Audio/y.wav\",\"Mode\":\"mono\",\"Output\":1}],\"Name\":\"POL_EOS\",\"Loop\":true},\"id\":102}", lines);
                 Assert.Contains("{\"jsonrpc\":\"2.0\",\"method\":\"LoopPlayer.Stop\",\"params\":{\"Name\":\"SFX\",\"Outputs\":[1,2]},\"id\":103}", lines);
+                Assert.DoesNotContain(other.Lines, l => l.Contains("LoopPlayer"));
+                other.Dispose();
 
                 // The next NoOp comes 5 s after the first.
                 Assert.NotNull(core.WaitFor(l => l.Contains("NoOp") && l.Contains("\"id\":104"), 8000));
                 Thread.Sleep(300);
-                Assert.Contains("\"result\": true", log.ToString());
+                // Each reply is logged, also those that arrive together.
+                for (int id = 100; id <= 104; id++) Assert.Contains("\"id\": " + id, log.ToString());
 
                 // The core goes away and comes back: the client connects again and starts its NoOps anew.
                 core.Dispose();

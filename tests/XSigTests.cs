@@ -36,10 +36,10 @@ namespace Tests
         [Fact]
         public void AnOffsetPastTheIndexRangeThrows()
         {
-            Assert.Equal(1023, new XSigSerialToken(1000, "x").GetTokenWithOffset(23).Index);
-            Assert.Throws<ArgumentOutOfRangeException>(() => new XSigSerialToken(1000, "x").GetTokenWithOffset(24));
-            Assert.Equal(4095, new XSigDigitalToken(4000, true).GetTokenWithOffset(95).Index);
-            Assert.Throws<ArgumentOutOfRangeException>(() => new XSigDigitalToken(4000, true).GetTokenWithOffset(96));
+            Assert.Equal(1024, new XSigSerialToken(1000, "x").GetTokenWithOffset(24).Index);
+            Assert.Throws<ArgumentOutOfRangeException>(() => new XSigSerialToken(1000, "x").GetTokenWithOffset(25));
+            Assert.Equal(4096, new XSigDigitalToken(4000, true).GetTokenWithOffset(96).Index);
+            Assert.Throws<ArgumentOutOfRangeException>(() => new XSigDigitalToken(4000, true).GetTokenWithOffset(97));
         }
 
         [Fact]

@@ -229,8 +229,7 @@ namespace AudioTheme
         }
 
         /// <summary>
-        /// Stops players 1..Count, which assumes the dictionary keys run from 1 without gaps. After
-        /// clearTriggers, Count is 14.
+        /// Stops players 1..Count, which assumes the dictionary keys run from 1 without gaps.
         /// </summary>
         public static void endofsession()
         {
@@ -254,10 +253,9 @@ namespace AudioTheme
 
         public static void clearTriggers()
         {
-            // Rebuilds only triggers 1–14, so Triggers.Count drops to 14 and entries 15–20 are
-            // removed.
+            // Rebuilds every trigger as "Empty", as initialization does.
             Triggers.Clear();
-            for (int i = 1; i <= 14; i++)
+            for (int i = 1; i <= NumberOfTriggers; i++)
             {
                 Triggers.Add(i,new sfxfile(){Button = "Empty"});
 
@@ -411,7 +409,7 @@ namespace AudioTheme
             {
                 if (themePath.TrimEnd('/').Contains("Theme"))
                 {
-                    CrestronConsole.PrintLine("themePath", themePath);
+                    CrestronConsole.PrintLine("themePath {0}", themePath);
                     foreach (string subtheme in Directory.GetDirectories(themePath))
                     {
                         if (Path.GetFullPath(subtheme).TrimEnd(System.IO.Path.DirectorySeparatorChar).Contains("SubTheme"))

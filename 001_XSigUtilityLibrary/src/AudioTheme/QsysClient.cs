@@ -65,15 +65,20 @@ namespace AudioTheme
         /// <summary>
         /// Runs on the connected stream and reads one JSON value per pass until the link drops. Bad
         /// JSON and disposed objects are reported and the loop keeps going. Socket IO errors and
-        /// cancellation end it.
+        /// cancellation end it. One reader serves every pass, so messages that arrive together in
+        /// one read are each read in turn.
         /// </summary>
         private void rxCallback(NetworkStream stream)
         {
+            using (var sr = new StreamReader(stream, Encoding.UTF8, false, 8192, true))
+            using (var jsonTextReader = new JsonTextReader(sr) { SupportMultipleContent = true })
             while (_persistentTcpClient.IsConnected)
             {
                 try
                 {
-                    object stuff = JsonDeserializeFromStream(stream);
+                    // Moves on from the end of the previous value to the start of the next one.
+                    jsonTextReader.Read();
+                    object stuff = new JsonSerializer().Deserialize(jsonTextReader);
                     if (stuff != null)
                     {
                         Log(stuff.ToString());
@@ -140,10 +145,9 @@ namespace AudioTheme
             }, null, 0, 5000);
         }
         /// <summary>
-        /// Static, so every QSYSClient instance sends through the most recently connected
-        /// transport.
+        /// The transport of this client's most recent connection.
         /// </summary>
-        public static ITcpTransport Transport { get; set; }
+        public ITcpTransport Transport { get; set; }
 
         public void LoopPlayerPlayFile(string playername, string filename, int output)
         {

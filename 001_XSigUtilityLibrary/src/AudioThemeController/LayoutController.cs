@@ -155,7 +155,7 @@ namespace Layout_Controller
                 using (XSigTokenStreamWriter xsigWriter = new XSigTokenStreamWriter(xsigData, true))
                 {
                     // Starts at 1 to skip the blank entry, so serial join i carries
-                    // layouts[i].Title. More than 1023 layouts would make the token constructor
+                    // layouts[i].Title. More than 1024 layouts would make the token constructor
                     // throw.
                     for (int i = 1; i < layouts.Count; i++)
                     {

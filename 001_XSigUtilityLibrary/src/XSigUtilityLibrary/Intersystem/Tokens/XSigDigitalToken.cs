@@ -10,7 +10,7 @@ namespace XSigUtilityLibrary.Intersystem.Tokens
         public XSigDigitalToken(int index, bool value)
             : base(index)
         {
-            if (index >= 4096 || index < 0) throw new ArgumentOutOfRangeException("index");
+            if (index > 4096 || index < 1) throw new ArgumentOutOfRangeException("index");
 
             this._value = value;
         }
@@ -40,7 +40,7 @@ namespace XSigUtilityLibrary.Intersystem.Tokens
         {
             if (offset == 0) return this;
 
-            // The constructor checks the shifted index again, so an offset that takes it past 4095
+            // The constructor checks the shifted index again, so an offset that takes it past 4096
             // throws.
             return new XSigDigitalToken(Index + offset, Value);
         }

@@ -11,7 +11,7 @@ namespace XSigUtilityLibrary.Intersystem.Tokens
             : base(index)
         {
             if (value == null) throw new ArgumentNullException("value");
-            if (index >= 1024 || index < 0) throw new ArgumentOutOfRangeException("index");
+            if (index > 1024 || index < 1) throw new ArgumentOutOfRangeException("index");
 
             this._value = value;
         }
@@ -53,7 +53,7 @@ namespace XSigUtilityLibrary.Intersystem.Tokens
         {
             if (offset == 0) return this;
 
-            // The constructor checks the shifted index again, so an offset that takes it past 1023
+            // The constructor checks the shifted index again, so an offset that takes it past 1024
             // throws.
             return new XSigSerialToken(Index + offset, Value);
         }
