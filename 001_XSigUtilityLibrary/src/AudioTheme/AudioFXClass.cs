@@ -573,15 +573,15 @@ namespace AudioTheme
 
             if (Directory.Exists(fxPath))
             {
-                foreach (var files in Directory.GetFiles(fxPath))
+                foreach (var file in Directory.GetFiles(fxPath))
                 {
                     temptheme.SoundFXFiles.Add(new sfxfile()
                     {
-                        Button = GetButtonName(files),
-                        Tags = GetTags(files),
-                        Filename = Path.GetFileName(files),
-                        FullPath = files,
-                        QSYSPath = getQsysPath(files)
+                        Button = GetButtonName(file),
+                        Tags = GetTags(file),
+                        Filename = Path.GetFileName(file),
+                        FullPath = file,
+                        QSYSPath = getQsysPath(file)
                     });
                 }
 
@@ -589,15 +589,15 @@ namespace AudioTheme
 
                 foreach (var subpath in Directory.GetDirectories(fxPath))
                 {
-                    foreach (var files in Directory.GetFiles(subpath))
+                    foreach (var file in Directory.GetFiles(subpath))
                     {
                         temptheme.SoundFXFiles.Add(new sfxfile()
                         {
-                            Button = GetButtonName(files),
-                            Tags = GetTags(files),
-                            Filename = Path.GetFileName(files),
-                            FullPath = files,
-                            QSYSPath = getQsysPath(files)
+                            Button = GetButtonName(file),
+                            Tags = GetTags(file),
+                            Filename = Path.GetFileName(file),
+                            FullPath = file,
+                            QSYSPath = getQsysPath(file)
                         });
                     }
                 }
@@ -611,14 +611,14 @@ namespace AudioTheme
 
             // Directory.GetFiles throws DirectoryNotFoundException for a missing folder, which
             // GatherTheme catches and logs.
-            foreach (var files in Directory.GetFiles(fxPath))
+            foreach (var file in Directory.GetFiles(fxPath))
             {
                 temptheme.PatternOfLifeFiles.Add(new sfxfile()
                 {
-                    Button = GetButtonName(files),
-                    Filename = Path.GetFileName(files),
-                    FullPath = files,
-                    QSYSPath = getQsysPath(files)
+                    Button = GetButtonName(file),
+                    Filename = Path.GetFileName(file),
+                    FullPath = file,
+                    QSYSPath = getQsysPath(file)
                 });
 
             }
@@ -654,19 +654,19 @@ namespace AudioTheme
             throw new Exception("No network adapters with an IPv4 address in the system!");
         }
 
-        private static List<string> GetTags(string files)
+        private static List<string> GetTags(string file)
         {
 
 
             // The file name without its extension is split on '_', and every part after the first
             // is a tag. Example: "Thunder_Storm_Loud.wav" gives ["Storm", "Loud"]; a name with no
             // '_' gives an empty list.
-            var temptags = Path.GetFileNameWithoutExtension(files).Split(char.Parse("_"));
-            var tags = new string[temptags.Length - 1];
+            var parts = Path.GetFileNameWithoutExtension(file).Split('_');
+            var tags = new string[parts.Length - 1];
 
-            for (int i = 1; i < temptags.Length; i++)
+            for (int i = 1; i < parts.Length; i++)
             { 
-                tags[i - 1] = temptags[i];
+                tags[i - 1] = parts[i];
             }
 
            
@@ -682,19 +682,16 @@ namespace AudioTheme
         {
             var folder = Path.GetFullPath(path).TrimEnd(System.IO.Path.DirectorySeparatorChar);
 
-                var temp = Path.GetFileName(folder);
-                var temptags = temp.Split(char.Parse("_"));
-                return temptags[0];
+            return Path.GetFileName(folder).Split('_')[0];
         }
 
         /// <summary>
         /// The split uses the name with its extension, so "Thunder_Storm.wav" gives "Thunder", but
         /// "Thunder.wav" gives "Thunder.wav".
         /// </summary>
-        private static string GetButtonName(string files)
+        private static string GetButtonName(string file)
         {
-            var temptags = Path.GetFileName(files).Split(char.Parse("_"));
-            return temptags[0];
+            return Path.GetFileName(file).Split('_')[0];
         }
 
         private static Dictionary<int, string> currentTags;
@@ -785,9 +782,9 @@ namespace AudioTheme
             // Tags are numbered from 1 in the order first seen and are never repeated, so
             // currentTags keys run 1..Count without gaps.
             var j = 1;
-            foreach (var VARIABLE in themes[CurrentTheme].SoundFXFiles)
+            foreach (var file in themes[CurrentTheme].SoundFXFiles)
             {
-                foreach (var tag in VARIABLE.Tags)
+                foreach (var tag in file.Tags)
                 {
                     if (!currentTags.ContainsValue(tag))
                     {
@@ -798,9 +795,9 @@ namespace AudioTheme
                 }
             }
 
-            foreach (var VARIABLE in currentTags)
+            foreach (var tag in currentTags)
             {
-                activetags.Add(VARIABLE.Value);
+                activetags.Add(tag.Value);
             }
 
             using (var stream = new MemoryStream())
@@ -838,13 +835,11 @@ namespace AudioTheme
             }
 
             activetags = new List<string>();
-            foreach (var VARIABLE in currentTags)
+            foreach (var tag in currentTags)
             {
-                var index1 = VARIABLE.Key;
-
-                if (currentTagsEnable[index1])
+                if (currentTagsEnable[tag.Key])
                 {
-                    activetags.Add(VARIABLE.Value);
+                    activetags.Add(tag.Value);
                 }
             }
 
@@ -859,9 +854,9 @@ namespace AudioTheme
             int i = 1;
             // The counter follows the dictionary order, which matches keys 1..n only because
             // update adds keys in increasing order and never removes them.
-            foreach (var VARIABLE in currentTags)
+            foreach (var tag in currentTags)
             {
-                activetags.Add(VARIABLE.Value);
+                activetags.Add(tag.Value);
                 currentTagsEnable[i] = true;
                 i++;
             }

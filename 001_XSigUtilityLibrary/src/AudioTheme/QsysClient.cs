@@ -78,10 +78,10 @@ namespace AudioTheme
                 {
                     // Moves on from the end of the previous value to the start of the next one.
                     jsonTextReader.Read();
-                    object stuff = new JsonSerializer().Deserialize(jsonTextReader);
-                    if (stuff != null)
+                    object reply = new JsonSerializer().Deserialize(jsonTextReader);
+                    if (reply != null)
                     {
-                        Log(stuff.ToString());
+                        Log(reply.ToString());
                     }
                     
                     if (_cancellationTokenSource.IsCancellationRequested)

@@ -80,16 +80,16 @@ namespace Layout_Controller
 
             // Sorting keeps list positions stable between updates, and the XSIG join numbers
             // depend on those positions.
-            foreach (string language in System.IO.Directory.GetDirectories(System.IO.Path.Combine(_basepath, "html", "images", "layouts")).OrderBy(f => f)) //This returns paths qualified with any leading path in the original pattern.
+            foreach (string layoutPath in System.IO.Directory.GetDirectories(System.IO.Path.Combine(_basepath, "html", "images", "layouts")).OrderBy(f => f)) //This returns paths qualified with any leading path in the original pattern.
             {
-                CrestronConsole.PrintLine("{0}", language);
+                CrestronConsole.PrintLine("{0}", layoutPath);
                 // The check is case-sensitive and runs on the whole path, not just the folder
                 // name.
-                if (language.TrimEnd(System.IO.Path.DirectorySeparatorChar).Contains("Layout"))
+                if (layoutPath.TrimEnd(System.IO.Path.DirectorySeparatorChar).Contains("Layout"))
                 {
                     try
                     {
-                        layouts.Add(GatherLayout(language));
+                        layouts.Add(GatherLayout(layoutPath));
                     }
                     catch (Exception e)
                     {
@@ -173,25 +173,24 @@ namespace Layout_Controller
         /// <param name="layoutPath">the path to the layout</param>
         private static Layout GatherLayout(string layoutPath)
         {
-            var l = new Layout();
+            var layout = new Layout();
 
                 
-            l.Title = GetNameFromPath(layoutPath);
+            layout.Title = GetNameFromPath(layoutPath);
 
             CrestronConsole.PrintLine("Layout : {0}", GetNameFromPath(layoutPath));
 
 
-            l.htmlroot = getHTMLRootPath(l.Title);
+            layout.htmlroot = getHTMLRootPath(layout.Title);
 
-            return l;
+            return layout;
         }
 
         private static string GetNameFromPath(string path) 
         {
             // Keeps the text before the first underscore. For example, a folder "Big Room_Layout"
             // gives "Big Room".
-            var Name = System.IO.Path.GetFileName(System.IO.Path.GetFullPath(path).TrimEnd(System.IO.Path.DirectorySeparatorChar)).Split('_')[0]; //This is a sloppy way of handling this, but it should work...
-            return Name;
+            return System.IO.Path.GetFileName(System.IO.Path.GetFullPath(path).TrimEnd(System.IO.Path.DirectorySeparatorChar)).Split('_')[0]; //This is a sloppy way of handling this, but it should work...
         }
         /// <summary>
         /// This method is used to get the local IP Address of the unit

@@ -10,7 +10,7 @@ namespace SimpleWebserver
         public static void Start()
         {
             // Building the HtmlServer alone opens the listener on port 9001.
-            var server = new HtmlServer();
+            new HtmlServer();
         }
     }
 

@@ -20,7 +20,7 @@ namespace TestFileTransfer
                 string sourceThemefilePath = System.IO.Path.Combine(root, "user", "AudioThemes", "Africa_Theme", "Africa Forest_SubTheme", "Africa Forest.png");
                 CrestronConsole.PrintLine(sourceThemefilePath);
                 // The copy's name drops the space that is in the source file name.
-                string destThemefilePath = System.IO.Path.Combine(root, htmlRoot, "images", "audiothemes", String.Format("{0}", "AfricaForest.png"));
+                string destThemefilePath = System.IO.Path.Combine(root, htmlRoot, "images", "audiothemes", "AfricaForest.png");
                 CrestronConsole.PrintLine(destThemefilePath);
 
 
@@ -43,7 +43,7 @@ namespace TestFileTransfer
                     string root = Directory.GetDirectoryRoot(Directory.GetApplicationDirectory());
                     string sourceThemefilePath = System.IO.Path.Combine(root, "user", "test.png");
                     CrestronConsole.PrintLine(sourceThemefilePath);
-                    string destThemefilePath = System.IO.Path.Combine(root, htmlRoot, String.Format("{0}", "Test.png"));
+                    string destThemefilePath = System.IO.Path.Combine(root, htmlRoot, "Test.png");
                     CrestronConsole.PrintLine(destThemefilePath);
 
 
@@ -67,18 +67,14 @@ namespace TestFileTransfer
             foreach (System.Security.AccessControl.FileSystemAccessRule rule in System.IO.Directory.GetAccessControl(System.IO.Path.Combine(root, "html", "images", "audiothemes")).GetAccessRules(true, true, typeof(System.Security.Principal.NTAccount)))
             {
                 var user = rule.IdentityReference.Value;
-                var rights = rule.FileSystemRights;
-                var right = rights.ToString();
-                CrestronConsole.PrintLine(user + ":" + right + "\n");
+                CrestronConsole.PrintLine(user + ":" + rule.FileSystemRights + "\n");
             }
 
             CrestronConsole.PrintLine("\naudiothemes_bak");
             foreach (System.Security.AccessControl.FileSystemAccessRule rule in System.IO.Directory.GetAccessControl(System.IO.Path.Combine(root, "html", "images", "audiothemes_bak")).GetAccessRules(true, true, typeof(System.Security.Principal.NTAccount)))
             {
                 var user = rule.IdentityReference.Value;
-                var rights = rule.FileSystemRights;
-                var right = rights.ToString();
-                CrestronConsole.PrintLine(user + ":" + right + "\n");
+                CrestronConsole.PrintLine(user + ":" + rule.FileSystemRights + "\n");
             }
         }
     }
