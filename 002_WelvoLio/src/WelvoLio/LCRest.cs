@@ -44,11 +44,11 @@ namespace WelvoLio
                 Client.DefaultRequestHeaders.ConnectionClose = true;
 
                 string combined = username + ":" + password;
-                string encoding = Convert.ToBase64String(Encoding.ASCII.GetBytes(combined));
+                string credentials = Convert.ToBase64String(Encoding.ASCII.GetBytes(combined));
 
                 var request = new HttpRequestMessage(HttpMethod.Get, requesturi);
                 request.Headers.Authorization =
-                    new System.Net.Http.Headers.AuthenticationHeaderValue("Basic", encoding);
+                    new System.Net.Http.Headers.AuthenticationHeaderValue("Basic", credentials);
 
                 Task<HttpResponseMessage> getTask = Client.SendAsync(request);
 
@@ -92,11 +92,11 @@ namespace WelvoLio
                 Client.DefaultRequestHeaders.ConnectionClose = true;
 
                 string combined = username + ":" + password;
-                string encoding = Convert.ToBase64String(Encoding.ASCII.GetBytes(combined));
+                string credentials = Convert.ToBase64String(Encoding.ASCII.GetBytes(combined));
 
                 var request = new HttpRequestMessage(HttpMethod.Get, requesturi);
                 request.Headers.Authorization =
-                    new System.Net.Http.Headers.AuthenticationHeaderValue("Basic", encoding);
+                    new System.Net.Http.Headers.AuthenticationHeaderValue("Basic", credentials);
 
                 Task<HttpResponseMessage> getTask = Client.SendAsync(request);
 

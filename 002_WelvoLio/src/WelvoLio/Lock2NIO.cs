@@ -24,7 +24,7 @@ namespace WelvoLio
 
         public override void SetLogging(bool enable)
         {
-            f?.setLogging(enable);
+            _restClient?.setLogging(enable);
         }
 
         protected override void ClientOnresponse(object sender, LCRestSharpClient.ResponseEventArgs e)
@@ -74,7 +74,7 @@ namespace WelvoLio
             if (_timeoutCounter > 5)
                 IsConnected = false;
             _timeoutCounter++;
-            f.SendMethodDirect(Method.GET, "/io/status", "");
+            _restClient.SendMethodDirect(Method.GET, "/io/status", "");
         }
 
         public class Port

@@ -33,18 +33,18 @@ namespace TNDoorStation.Hardware
             updateclient();
 
 
-            f.SendMethodDirect(Method.GET, tokenResource + "?AccountKey=" + AccountKey, "");
+            _restClient.SendMethodDirect(Method.GET, tokenResource + "?AccountKey=" + AccountKey, "");
             
         }
 
         public override void SetLogging(bool enable)
         {
-            f?.setLogging(enable);
+            _restClient?.setLogging(enable);
         }
 
         public override void getStatus()
         {
-            f.SendMethodDirect(Method.GET, tokenResource + "?AccountKey=" + AccountKey, "");
+            _restClient.SendMethodDirect(Method.GET, tokenResource + "?AccountKey=" + AccountKey, "");
         }
 
         public override bool SupportsPolling { get; }

@@ -198,32 +198,32 @@ namespace WelvoLio.CommonHardware
 
                     // The lookbehind keeps only the number after "V:", for example "V:230.5" gives
                     // "230.5".
-                    string regexpattern1 = @"(?<=V:)\d*\.?\d*\b";
-                    Match voltagematch = Regex.Match(data, regexpattern1);
+                    string voltagepattern = @"(?<=V:)\d*\.?\d*\b";
+                    Match voltagematch = Regex.Match(data, voltagepattern);
 
-                    string regexpattern2 = @"(?<=C:)\d*\.?\d*\b";
-                    Match currentmatch = Regex.Match(data, regexpattern2);
+                    string currentpattern = @"(?<=C:)\d*\.?\d*\b";
+                    Match currentmatch = Regex.Match(data, currentpattern);
 
 
                     if (data.Contains("read status"))
                     {
-                        string regouttletstatuspattern = @"(?<=Outlet )\d*\b";
-                        Match _match1 = Regex.Match(data, regouttletstatuspattern);
+                        string outletstatuspattern = @"(?<=Outlet )\d*\b";
+                        Match outletmatch = Regex.Match(data, outletstatuspattern);
                         // The number must be an Outlets key; an empty match or an unknown outlet
                         // throws, and the catch below leaves busy true.
-                        int _outletnumber = Convert.ToInt16(_match1.Value);
+                        int _outletnumber = Convert.ToInt16(outletmatch.Value);
                        
 
                         // A plain substring check on the whole chunk decides on or off.
                         if (data.Contains("on"))
                         {
                             Outlets[_outletnumber].State = true;
-                            Console.WriteLine("Outlet {0} On", _match1);
+                            Console.WriteLine("Outlet {0} On", outletmatch);
                         }
                         else
                         {
                             Outlets[_outletnumber].State = false;
-                            Console.WriteLine("Outlet {0} Off", _match1);
+                            Console.WriteLine("Outlet {0} Off", outletmatch);
                         }
                         OnStateChanged();
                     }

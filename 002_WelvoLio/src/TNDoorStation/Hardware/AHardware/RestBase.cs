@@ -5,7 +5,7 @@ namespace TNDoorStation.Hardware.AHardware
 {
     public abstract class RestBase : IOBase
     {
-        protected LCRestSharpClient f;
+        protected LCRestSharpClient _restClient;
         internal string WebProtocol;
         internal authType _authType;
         public string clientUriTemplate;
@@ -15,23 +15,23 @@ namespace TNDoorStation.Hardware.AHardware
 
         public void updateclient()
         {
-            f = new LCRestSharpClient(buildUriString());
-            f.response += ClientOnresponse;
+            _restClient = new LCRestSharpClient(buildUriString());
+            _restClient.response += ClientOnresponse;
            
 
             switch (_authType)
             {
                 case authType.basic:
-                    f.setAuthenticationBasic(username, password);
+                    _restClient.setAuthenticationBasic(username, password);
                     break;
                 case authType.token:
-                    f.setAuthenticationToken(AuthToken, AuthHeader);
+                    _restClient.setAuthenticationToken(AuthToken, AuthHeader);
                     break;
                 case authType.none:
                     break;
             }
 
-            f.setIgnoreSSLPolicy();
+            _restClient.setIgnoreSSLPolicy();
         }
 
         /// <summary>
@@ -52,7 +52,7 @@ namespace TNDoorStation.Hardware.AHardware
             username = user;
             password = pass;
             _authType = authType.basic;
-            f?.setAuthenticationBasic(user, pass);
+            _restClient?.setAuthenticationBasic(user, pass);
         }
 
         public override void setAuthenticationNone()
