@@ -696,11 +696,10 @@ public override void LogosSplusInitialize()
     QSYSDEBUG = new DigitalInput( QSYSDEBUG__DigitalInput__, this );
     m_DigitalInputList.Add( QSYSDEBUG__DigitalInput__, QSYSDEBUG );
     
-    // The size comes from POLNAME__AnalogSerialOutput__, which is 12. Elements are stored at
-    // 1..12, and each element keeps the array base so GetLastModifiedArrayIndex can report its
-    // position.
-    SFXMAINPAGEBTNS = new InOutArray<DigitalInput>( POLNAME__AnalogSerialOutput__, this );
-    for( uint i = 0; i < POLNAME__AnalogSerialOutput__; i++ )
+    // The 12 main-page buttons. Elements are stored at 1..12, and each element keeps the array
+    // base so GetLastModifiedArrayIndex can report its position.
+    SFXMAINPAGEBTNS = new InOutArray<DigitalInput>( 12, this );
+    for( uint i = 0; i < 12; i++ )
     {
         // Element i+1 gets join SFXMAINPAGEBTNS__DigitalInput__ + i. For example, element 1 is
         // join 11 and element 12 is join 22.
@@ -715,8 +714,8 @@ public override void LogosSplusInitialize()
         m_DigitalInputList.Add( SFXTRIGGERS__DigitalInput__ + i, SFXTRIGGERS[i+1] );
     }
     
-    SFXBUTTONS = new InOutArray<DigitalInput>( POLNAME__AnalogSerialOutput__, this );
-    for( uint i = 0; i < POLNAME__AnalogSerialOutput__; i++ )
+    SFXBUTTONS = new InOutArray<DigitalInput>( 12, this );
+    for( uint i = 0; i < 12; i++ )
     {
         SFXBUTTONS[i+1] = new DigitalInput( SFXBUTTONS__DigitalInput__ + i, SFXBUTTONS__DigitalInput__, this );
         m_DigitalInputList.Add( SFXBUTTONS__DigitalInput__ + i, SFXBUTTONS[i+1] );
@@ -810,10 +809,10 @@ public override void LogosSplusInitialize()
     for( uint i = 0; i < 20; i++ )
         SFXTRIGGERS[i+1].OnDigitalPush.Add( new InputChangeHandlerWrapper( SFXTRIGGERS_OnPush_13, false ) );
         
-    for( uint i = 0; i < POLNAME__AnalogSerialOutput__; i++ )
+    for( uint i = 0; i < 12; i++ )
         SFXMAINPAGEBTNS[i+1].OnDigitalPush.Add( new InputChangeHandlerWrapper( SFXMAINPAGEBTNS_OnPush_14, false ) );
         
-    for( uint i = 0; i < POLNAME__AnalogSerialOutput__; i++ )
+    for( uint i = 0; i < 12; i++ )
         SFXBUTTONS[i+1].OnDigitalPush.Add( new InputChangeHandlerWrapper( SFXBUTTONS_OnPush_15, false ) );
         
     for( uint i = 0; i < 20; i++ )
